@@ -1,0 +1,11 @@
+using LC_CDM;
+using System;
+using System.Windows;
+
+namespace RusztPalowy.WalidacjaKonwertery
+{
+    public class PileSetsEventArgs : EventArgs
+    {
+        public PileSetsEventArgs() { }
+    }
+}
