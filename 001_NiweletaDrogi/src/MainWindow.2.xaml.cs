@@ -484,11 +484,11 @@ namespace NiweletaDrogi
         {
             int val = 0;  // Start od 0 w skali logicznej
 
-            // The loop bound converts XEnd to pixels while i starts at XStart in metres; the label
-            // value val counts up in metres separately from the pixel step.
-            for (double i = DN.XStart; i <= Przeliczanie.mer_pix(DN.XEnd, ScaleX); i += skokXpix)
+            // i steps in pixels from 0 to the length XEnd - XStart; the label value val counts up in
+            // metres separately from the pixel step.
+            for (double i = 0; i <= Przeliczanie.mer_pix(DN.XEnd - DN.XStart, ScaleX); i += skokXpix)
             {
-                double x = PixMarginOffsetLeft + (i - DN.XStart); // Przesunięcie o wartość XStart
+                double x = PixMarginOffsetLeft + i;
                 Line tickX = new Line
                 {
                     X1 = x,

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Diagnostics;
+using Microsoft.Win32;
 using Gssoft.Gscad.ApplicationServices.Core;
 using Gssoft.Gscad.DatabaseServices;
 using Gssoft.Gscad.EditorInput;
-using Gssoft.Gscad.Geometry;
 using Gssoft.Gscad.Runtime;
 
 namespace CADPolecenia

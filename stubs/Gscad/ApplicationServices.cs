@@ -1,0 +1,20 @@
+// Zastępstwo API programu CAD (Gssoft.Gscad), napisane na podstawie wywołań w 003_CADPolecenia/src/Commands.cs.
+using Gssoft.Gscad.EditorInput;
+
+namespace Gssoft.Gscad.ApplicationServices.Core
+{
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+    }
+
+    public class DocumentCollection
+    {
+        public Document MdiActiveDocument { get; } = new Document();
+    }
+
+    public class Document
+    {
+        public Editor Editor { get; } = new Editor();
+    }
+}

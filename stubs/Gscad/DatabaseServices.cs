@@ -1,0 +1,30 @@
+// Zastępstwo API programu CAD (Gssoft.Gscad), napisane na podstawie wywołań w 003_CADPolecenia/src/Commands.cs.
+namespace Gssoft.Gscad.DatabaseServices
+{
+    public class TypedValue
+    {
+        public TypedValue(int typeCode, object value)
+        {
+            TypeCode = typeCode;
+            Value = value;
+        }
+
+        public int TypeCode { get; }
+        public object Value { get; }
+    }
+
+    public class ResultBuffer
+    {
+        private readonly TypedValue[] wartosci;
+
+        public ResultBuffer(params TypedValue[] values)
+        {
+            wartosci = values;
+        }
+
+        public TypedValue[] AsArray()
+        {
+            return wartosci;
+        }
+    }
+}
