@@ -71,13 +71,13 @@ namespace RusztPalowy
                         B = Convert.ToDouble(vs[1][1]);
                         H = Convert.ToDouble(vs[2][1]);
                         n = Convert.ToInt32(vs[3][1]);
-                        pileCS = ((vs[4][1] == "false") ? TypPrzekrPopPala.kolowy : TypPrzekrPopPala.prostokatny); 
+                        pileCS = ((vs[4][1] == "false") ? TypPrzekrPopPala.okragly : TypPrzekrPopPala.prostokatny); 
                         D1 = Convert.ToDouble(vs[5][1]);
                         D2 = Convert.ToDouble(vs[6][1]);
                         concretePile = (ConcreteClassBC)Enum.Parse(typeof(ConcreteClassBC), vs[7][1]);
                         concreteCap = (ConcreteClassBC)Enum.Parse(typeof(ConcreteClassBC), vs[8][1]);
-                        pileConnection = (vs[9][1] == "true") ? PolaczeniePala.sztywne : PolaczeniePala.przegub;
-                        analysisType = (vs[10][1] == "false") ? Analiza.n1 : Analiza.n2;
+                        pileConnection = (vs[9][1] == "true") ? PolaczeniePala.utwierdzenie : PolaczeniePala.przegub;
+                        analysisType = (vs[10][1] == "false") ? Analiza.liniowa : Analiza.nieliniowa;
                         loadWidth = Convert.ToDouble(vs[11][1]);
                         lastPileLoadLenght = Convert.ToDouble(vs[12][1]);
                         lastPileLoadValue = Convert.ToDouble(vs[13][1]);

@@ -1,4 +1,3 @@
-using BaseFunctions;
 using LC_CDM;
 using RusztPalowy.Grunt;
 using RusztPalowy.MainWindowPages;
@@ -993,9 +992,9 @@ namespace RusztPalowy
                 foreach (SilaWewn silaWewn in Enum.GetValues(typeof(SilaWewn)))
                 {
                     List<DaneWykresow> listaDanych = new List<DaneWykresow>();
-                    // The F_x diagram uses its own scale, and all other force components share the
+                    // The Fx diagram uses its own scale, and all other force components share the
                     // second scale.
-                    double skala = silaWewn == SilaWewn.F_x ? skala1 : skala2;
+                    double skala = silaWewn == SilaWewn.Fx ? skala1 : skala2;
                     var listaPojElemActive = aktywnyElem.listaPojElem.Where(a => a.aktywny == true);
                     foreach (var pojElem in listaPojElemActive)
                     {
@@ -1856,7 +1855,7 @@ namespace RusztPalowy
                 double dylatacja = 2;
                 CDMPunkt refP = kreator.pktLG.PolarL(dylatacja, false, "").PolarD(dylatacja, false, "");
                 double L = (UP.fundPlate.L) + 2 * dylatacja;
-                double B = UP.fundPlate.fundType == TypFund.prostokatny ? (UP.fundPlate.B) + 2 * dylatacja : (UP.fundPlate.B + Math.Max(UP.fundPlate.cL_B, UP.fundPlate.cP_B)) + 2 * dylatacja;
+                double B = UP.fundPlate.fundType == TypFund.czworoboczny ? (UP.fundPlate.B) + 2 * dylatacja : (UP.fundPlate.B + Math.Max(UP.fundPlate.cL_B, UP.fundPlate.cP_B)) + 2 * dylatacja;
                 this.warstwyPodloza = KreslarzNaCanvas3D.DajListeGeomModelWizualizacjiPodloza(this.PG, kreator, refP, B, L);
             }
             if (czyPodloze == true)

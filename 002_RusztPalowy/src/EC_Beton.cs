@@ -1,4 +1,3 @@
-using Oblicz.GeometriaZbrojenia;
 
 using System;
 using System.Collections.Generic;

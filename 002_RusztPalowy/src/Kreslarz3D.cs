@@ -13,7 +13,6 @@ using System.Windows.Media.Converters;
 
 using LC_CDM;
 using LC_MAT;
-using LC_Szkicownik;
 
 namespace RusztPalowy
 {
@@ -1001,13 +1000,13 @@ namespace RusztPalowy
         }
 
         /// <summary>
-        /// M gives 1 and cm gives 100. Every other unit is treated as 1000.
+        /// m gives 1 and cm gives 100. Every other unit is treated as 1000.
         /// </summary>
         private double DajMnoznikDefPoZmianieJedn(JednostkaDeform jedn)
         {
             double przelicznik;
 
-            if (jedn == JednostkaDeform.M)
+            if (jedn == JednostkaDeform.m)
                 przelicznik = 1.0;
             else if (jedn == JednostkaDeform.cm)
                 przelicznik = 100.0;
@@ -1096,10 +1095,6 @@ namespace RusztPalowy
         {
             switch (obc)
             {
-                case Obc3D.brak:
-                    break;
-
-
                 case Obc3D.skupione:
                     if (silka.ZadaneObc.Count_S_doWrysowania_bezReakcjiGruntu() > 0) DodajObc_SilySkup(dane, silka, obc, Kreator, brush);
                     break;
@@ -1185,15 +1180,15 @@ namespace RusztPalowy
 
             foreach (ModelMES.SilaSkupiona sila in listaSil)
             {
-                // Global, by-coordinate and bar-placed loads given in global axes all use fixed
+                // Nodal (always global), by-coordinate and bar-placed loads given in global axes all use fixed
                 // world directions. Bar loads in bar axes are handled in the next branch.
-                if (sila.typ == TypSily.global || (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.glob) || sila.typ == TypSily.poWspolrz)
+                if (sila.typ == TypSily.wezlowa || (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.glob) || sila.typ == TypSily.poWspolrz)
                 {
                     v1 = D3.XVector(dlGrota);
                     v2 = D3.YVector(dlGrota);
                     v3 = D3.ZVector(dlGrota);
 
-                    if (sila.typ == TypSily.global)
+                    if (sila.typ == TypSily.wezlowa)
                     {
                         ModelMES.Wezel3D wezel = Kreator.KolWezlowAll.Id(sila.IDwezla);
                         pWezla = konwertujPunktNa3D(wezel.pkt, Kreator);
@@ -1232,7 +1227,7 @@ namespace RusztPalowy
                         i++;
                     }
                 }
-                else if (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.pret)
+                else if (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.lok)
                 {
                     ModelMES.Pret3D pret = Kreator.KolPretowAll.Id(sila.IDpreta);
 
@@ -1382,9 +1377,9 @@ namespace RusztPalowy
 
             foreach (ModelMES.MomentSkupiony sila in silka.ZadaneObc.listaMomentowSkupionych)
             {
-                if (sila.typ == TypSily.global || (sila.uklad == ObcUklad.glob && sila.typ == TypSily.pretowa_lok))
+                if (sila.typ == TypSily.wezlowa || (sila.uklad == ObcUklad.glob && sila.typ == TypSily.pretowa_lok))
                 {
-                    if (sila.typ == TypSily.global)
+                    if (sila.typ == TypSily.wezlowa)
                     {
                         ModelMES.Wezel3D wezel = Kreator.KolWezlowAll.Id(sila.IDwezla);
                         pktWezlaPoczatk = konwertujPunktNa3D(wezel.pkt, Kreator);
@@ -1587,7 +1582,7 @@ namespace RusztPalowy
                 }
 
                 //siły są w jednostkach pręta
-                else if (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.pret)
+                else if (sila.typ == TypSily.pretowa_lok && sila.uklad == ObcUklad.lok)
                 {
                      ModelMES.Pret3D pret = Kreator.KolPretowAll.Id(sila.IDpreta);
                      vx = skalujWektor(Kreator.ListaWektorowPreta[pret.ID].vx, dlGrota);
@@ -2209,7 +2204,7 @@ namespace RusztPalowy
                         // length, diameter or side sizes.
                         vx = v1 / v1.Length * pal.L;
 
-                        if (UP.crossSectionType == Podpora.TypPrzekrojuPala.kolowy)
+                        if (UP.crossSectionType == TypPrzekrPopPala.okragly)
                         {
                             vy = v2 / v2.Length * 0.5 * UP.fi;
                             vz = v3 / v3.Length * 0.5 * UP.fi;
@@ -2278,7 +2273,7 @@ namespace RusztPalowy
 
                         vx = v1 / v1.Length * pal.L;
 
-                        if (UP.crossSectionType == Podpora.TypPrzekrojuPala.kolowy)
+                        if (UP.crossSectionType == TypPrzekrPopPala.okragly)
                         {
                             vy = v2 / v2.Length * 0.5 * UP.fi;
                             vz = v3 / v3.Length * 0.5 * UP.fi;
@@ -2321,7 +2316,7 @@ namespace RusztPalowy
             startPoint = startPoint - 0.5 * vx;
 
 
-            if (UP.crossSectionType == Podpora.TypPrzekrojuPala.kolowy)
+            if (UP.crossSectionType == TypPrzekrPopPala.okragly)
             {
                 vy = v2 / v2.Length * 0.6 * UP.fi;
                 vz = v3 / v3.Length * 0.6 * UP.fi;

@@ -19,7 +19,7 @@ using System.Windows.Threading;
 using RusztPalowy.BAkonektor;
 using RusztPalowy.Grunt;
 using RusztPalowy.ModelMES;
-using RusztPalowy.ModelMES.WynikiMES;
+using static RusztPalowy.ModelMES.WynikiMES;
 using RusztPalowy.MainWindowPages;
 using RusztPalowy.ObslugaDanych;
 using RusztPalowy.Podpora;
@@ -1073,6 +1073,16 @@ namespace RusztPalowy
         private void OpenCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             FilesOperations.OpenFile(this);
+        }
+
+        //otwieranie pliku z listy ostatnio otwieranych (LOFManager - ścieżka w nagłówku pozycji menu)
+        public void RecentFile_Click(object sender, RoutedEventArgs e)
+        {
+            if (!isRegistered) return;
+            bool wczytano = false;
+            string sciezka = (string)((MenuItem)sender).Header;
+            Funkcje.LoadFromBinaryFile(sciezka, this, ref wczytano);
+            if (wczytano) Title = sciezka;
         }
 
         private void SaveCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -476,7 +476,7 @@ namespace RusztPalowy
         /// </summary>
         private double GiveMaxFundY()
         {
-            if (UP.fundPlate.fundType == TypFund.prosty)
+            if (UP.fundPlate.fundType == TypFund.czworoboczny)
             {
                 return UP.fundPlate.B;
             }
@@ -1358,7 +1358,7 @@ namespace RusztPalowy
             if (considerPilesDeadLoad)
             {
                 double ciezPala;
-                if (UP.crossSectionType == PrzekrojTypPala.kol)
+                if (UP.crossSectionType == TypPrzekrPopPala.okragly)
                 {
                     // Circular section: π·fi²/4 · cw · yf, rounded to 2 decimals. Example: fi =
                     // 0.6, cw = 25 and yf = 1.35 give 0.2827 · 25 · 1.35 ≈ 9.54.
@@ -1800,7 +1800,7 @@ namespace RusztPalowy
             {
                 x0 = 0.5;
             }
-            else if (UP.fundPlate.fundType == TypFund.prosty)
+            else if (UP.fundPlate.fundType == TypFund.czworoboczny)
             {
                 x0 = UP.fundPlate.B / tan + 0.5;
             }

@@ -11,7 +11,6 @@ using System.Media;
 using Color = System.Windows.Media.Color;
 
 
-using LC_Szkicownik;
 
 namespace RusztPalowy
 {

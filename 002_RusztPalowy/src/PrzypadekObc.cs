@@ -326,7 +326,7 @@ namespace RusztPalowy
                     double valueX = Math.Round(zestawSil.N / sumLen, 2);
                     if (zestawSil.N != 0)
                         silka.DodajSileRozlozonaLiniowaDoKonkretnejBelkiPodPop(ObcUklad.glob, false, 0, 0,
-                            valueX, firstBar.Nr, lenX, Math.Round(lenX + sumLen, 3));
+                            valueX, firstBar.Nr, lenX, Math.Round(lenX + sumLen, 3), false);
                 }
                 else
                 {
@@ -343,7 +343,7 @@ namespace RusztPalowy
                     double valueX = Math.Round(zestawSil.N / len, 2);
                     if (zestawSil.N != 0)
                         silka.DodajSileRozlozonaLiniowaDoKonkretnejBelkiPodPop(ObcUklad.glob, false, 0, 0,
-                            valueX, firstBar.Nr, lenX, Math.Round(lenX + len, 3));
+                            valueX, firstBar.Nr, lenX, Math.Round(lenX + len, 3), false);
                 }
                 // Loads the first pile from its top down to lastPileLoadLenght, measured along the
                 // pile by dividing the depth by |cos alfaY|.

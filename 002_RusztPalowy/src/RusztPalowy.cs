@@ -1,6 +1,4 @@
 using LC_Matrix;
-using LC_Szkicownik;
-using LC_WordDocument;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using System.Speech.Synthesis;

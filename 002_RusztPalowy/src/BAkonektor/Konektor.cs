@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using RusztPalowy.Elementy;
 using RusztPalowy.Podpora;
 using System;
 using System.Collections.Generic;
@@ -102,8 +101,8 @@ namespace RusztPalowy.BAkonektor
 
             exData.fundData.B = UP.fundPlate.B;
             exData.fundData.L = UP.fundPlate.L;
-            // isQuadrate is true only for TypFund.prosty.
-            exData.fundData.isQuadrate = UP.fundPlate.fundType == TypFund.prosty;
+            // isQuadrate is true only for TypFund.czworoboczny.
+            exData.fundData.isQuadrate = UP.fundPlate.fundType == TypFund.czworoboczny;
             exData.fundData.cLB = UP.fundPlate.cL_B;
             exData.fundData.cLL = UP.fundPlate.cL_L;
             exData.fundData.cPB = UP.fundPlate.cP_B;

@@ -1,9 +1,7 @@
-using _3D_HELIX;
 using System.Windows;
 using System.Windows.Controls;
 
 using RusztPalowy.Podpora;
-using RusztPalowy.Elementy;
 using System.Windows.Media.Media3D;
 
 namespace RusztPalowy.MainWindowPages

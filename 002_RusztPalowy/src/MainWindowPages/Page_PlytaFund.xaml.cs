@@ -1,4 +1,3 @@
-using RusztPalowy.Elementy;
 using RusztPalowy.Podpora;
 using System;
 using System.Windows;

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Text;
 using System.Collections.ObjectModel;
 using Point3D = System.Windows.Media.Media3D.Point3D;
-using LC_CDM.Pomoc.ListExtension;
 
 namespace RusztPalowy.ModelMES
 {
@@ -636,7 +635,7 @@ namespace RusztPalowy.ModelMES
             Wezel3D nr1 = kolWezTym.listaWezlow3D[i];
             Wezel3D nr2 = kolWezTym.listaWezlow3D[i + 1];
 
-            TypPreta typ = fakeBar ? TypPreta.fake : TypPreta.podl_pom;
+            TypPreta typ = fakeBar ? TypPreta.fake : TypPreta.oczep_podl;
 
             // The bar number equals its first knot's Nr, which keeps it in that row's number
             // block.
@@ -682,7 +681,7 @@ namespace RusztPalowy.ModelMES
                 KolekcjaPretow3D cols = new KolekcjaPretow3D();
                 Wezel3D Win = usedRow.listaWezlow3D[j];
                 // A column whose bottom knot is fake produces only fake cross bars.
-                TypPreta typ = Win.Opis == "f" ? TypPreta.fake : TypPreta.podl_popr;
+                TypPreta typ = Win.Opis == "f" ? TypPreta.fake : TypPreta.oczep_pop;
 
                 for (int i = 0; i < KolWezlowFundWRzedach.Count - 1; i++)
                 {
@@ -779,7 +778,7 @@ namespace RusztPalowy.ModelMES
                 }
             }
 
-            if (UP.fundPlate.fundType == TypFund.prostokatny)
+            if (UP.fundPlate.fundType == TypFund.czworoboczny)
             {
                 // Expected number of elements: (columns−1)·(rows−1) for the main part, plus
                 // (columns−1)·rows for each flange, because each flange's first strip joins to the

@@ -57,7 +57,7 @@ namespace RusztPalowy.ModelMES
         WynikiMES.PretyWyniki extractingWyn = default(WynikiMES.PretyWyniki);
         Silownia silownia = null;
 
-        if (typAnalizy == Analiza.Liniowa)
+        if (typAnalizy == Analiza.liniowa)
         {
           ObliczMES(ref czyMacierzKAktualna, ref MacierzK, extractingWyn, przyp.silka.KolObciazen, przyp.nr, ref silownia, worker,
                     ref czyPrzerwanoObl);

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;
 using LC_CDM;
-using MatrixNamespace;
 using RusztPalowy;
 using RusztPalowy.Podpora;
 

@@ -8,7 +8,7 @@ namespace RusztPalowy.ModelMES
     public class WynikiMES
     {
         //-----------------------------------------------p Pól--------------------------------------------------------------------
-        private FEM_RC.KreatorModelu Kreator;
+        private KreatorModelu Kreator;
         private Silownia silownia;
         private MacierzSztywnosciGlobalna MacierzSztywGlob;
         private WektorObciazenGlobalny WektObcGlob;
@@ -35,7 +35,7 @@ namespace RusztPalowy.ModelMES
         /// Steps run in this order because internal forces read the local displacements computed
         /// first.
         /// </summary>
-        public void WyznaczWszystkieWynikiPrzypadku(int IDprzyp, PretyWyniki wyniki, FEM_RC.KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
+        public void WyznaczWszystkieWynikiPrzypadku(int IDprzyp, PretyWyniki wyniki, KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
         {
             //przypisanie pól:
             this.Kreator = Kreator;
@@ -110,12 +110,12 @@ namespace RusztPalowy.ModelMES
         }
         #endregion Utwórz pustą strukturę wyników
 
-        #region public Dictionary<int, Reakcje> ZwrocSameReakcje(FEM_RC.KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
+        #region public Dictionary<int, Reakcje> ZwrocSameReakcje(KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
         /// <summary>
         /// Computes only the reactions for the current solution, without internal forces or
         /// displacements.
         /// </summary>
-        public Dictionary<int, Reakcje> ZwrocSameReakcje(FEM_RC.KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
+        public Dictionary<int, Reakcje> ZwrocSameReakcje(KreatorModelu Kreator, MacierzSztywnosciGlobalna MacierzSztywGlob, Silownia silownia, WektorObciazenGlobalny WektObcGlob, Solver Solwer)
         {
             //przypisanie pól:
             this.Kreator = Kreator;

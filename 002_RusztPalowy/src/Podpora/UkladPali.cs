@@ -1,5 +1,4 @@
 using RusztPalowy.ModelMES;
-using RusztPalowy.Sily;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -592,7 +591,7 @@ namespace RusztPalowy.Podpora
         /// </summary>
         public double Return_n0(TypPrzekrPopPala crossSectionType, double fi, double B, double H)
         {
-            double tmp = crossSectionType == TypPrzekrPopPala.kolo ? fi : Math.Max(B, H);
+            double tmp = crossSectionType == TypPrzekrPopPala.okragly ? fi : Math.Max(B, H);
             if (tmp >= 0.3 && tmp <= 1.5)
             {
                 return 1.0;
@@ -719,7 +718,7 @@ namespace RusztPalowy.Podpora
                         if (findIndex == -1) return 0.0;
                         int lastIndex = rows_mF.Count;
                         //BEZWIENCOWY LUB W CZESCI MF NIE MA PIERWSZEGO ORAZ OSTATNIEGO RZĘDU
-                        if (fp.fundType == TypFund.bezwiencowy || (fp.fundType == TypFund.ceowy && lastIndex > 1 && findIndex < lastIndex - 1))
+                        if (fp.fundType == TypFund.czworoboczny || (fp.fundType == TypFund.ceowy && lastIndex > 1 && findIndex < lastIndex - 1))
                         {
                             if (lastIndex == 1)
                             {
@@ -882,7 +881,7 @@ namespace RusztPalowy.Podpora
                 List<double> rows_cL = null;
                 List<double> rows_cP = null;
                 rows_mF = GiveRowsY(rowsOfPiles_mF);
-                if (fp.fundType == TypFund.bezwiencowy) return rows_mF.Count;
+                if (fp.fundType == TypFund.czworoboczny) return rows_mF.Count;
                 if (fp.fundType == TypFund.ceowy)
                 {
                     rows_cL = GiveRowsY(rowsOfPiles_cL);

@@ -1236,7 +1236,7 @@ namespace RusztPalowy.Podpora
         }
         double Give_Kappa_coef(UkladPali set)
         {
-            if (fundPlate.fundType == TypFund.prosty && set.rowsOfPiles_mF.Count == 1)
+            if (fundPlate.fundType == TypFund.czworoboczny && set.rowsOfPiles_mF.Count == 1)
             {
                 double odleglosc = Math.Round(set.rowsOfPiles_mF[0].dX, 2);
                 if ((crossSectionType == TypPrzekrPopPala.okragly && odleglosc == Math.Round(fi, 2)) ||

@@ -468,7 +468,7 @@ namespace RusztPalowy.Zbrojenie
             if (currentPile != null)
             {
                 string csString =
-                    UP.crossSectionType == ConcreteCrossSection_Type.round ?
+                    UP.crossSectionType == TypPrzekrPopPala.okragly ?
                     string.Format("{0}, φ = {1} m", TranslationSource.DDD("cd_round"), UP.fi)
                     : TranslationSource.DDD("cd_rect") +
                     ", B = " + string.Format("{0:F2}", UP.B) +
@@ -485,8 +485,8 @@ namespace RusztPalowy.Zbrojenie
                     +
                     TranslationSource.DDD("cd_cs") + " " + csString + ",\n"
                     +
-                    TranslationSource.DDD("cd_concClass") + " " + UP.materials.materialPali.beton.klasaBetonuString +
-                    ", " + TranslationSource.DDD("cd_steel") + " " + UP.materials.materialPali.stalZbroj.gatunekStaliString;
+                    TranslationSource.DDD("cd_concClass") + " " + UP.materials.materialPali.beton.klasaBetonu +
+                    ", " + TranslationSource.DDD("cd_steel") + " " + UP.materials.materialPali.stalZbroj.gatunekStali;
             }
             else
                 this.pileInfoText = "";
@@ -501,25 +501,25 @@ namespace RusztPalowy.Zbrojenie
         {
             if (currentPile != null)
             {
-                PileSet pSet = UP.Zbroj.pileSets.FirstOrDefault(a => a.nr == this.currentSet.nr);
+                ZbrojeniePali.PileSet pSet = UP.Zbroj.pileSets.FirstOrDefault(a => a.nr == this.currentSet.nr);
 
                 if (pSet != null)
                 {
-                    LoadCase loadCase = pSet.loadCases.LastOrDefault();
+                    ZbrojeniePali.LoadCase loadCase = pSet.loadCases.LastOrDefault();
 
                     if (loadCase != null)
                     {
                         if (reinfMaxPile)
                         {
-                            int maxRes = loadCase.pilesReinfData.Max(a => a.res.nrOfBars);
+                            int maxRes = loadCase.pilesReinfData.Max(a => a.nrOfBars);
                             nrOfBars = maxRes;
                         }
                         else
                         {
-                            ReinfData rData = loadCase.pilesReinfData.FirstOrDefault(a => a.pileName == currentPile.name);
+                            ZbrojeniePali.ReinfData rData = loadCase.pilesReinfData.FirstOrDefault(a => a.pileName == currentPile.name);
 
-                            if (rData != null && rData.hasResults == true)
-                                this.nrOfBars = rData.res.nrOfBars;
+                            if (rData != null && loadCase.hasResults == true)
+                                this.nrOfBars = rData.nrOfBars;
                             else
                                 this.nrOfBars = -1;
                         }
@@ -573,7 +573,7 @@ namespace RusztPalowy.Zbrojenie
 
             List<List<string>> content = new List<List<string>>();
 
-            if (UP.crossSectionType == ConcreteCrossSection_Type.round)
+            if (UP.crossSectionType == TypPrzekrPopPala.okragly)
             {
                 List<string> rowCS = new List<string>()
                 {
@@ -632,14 +632,14 @@ namespace RusztPalowy.Zbrojenie
             List<string> rowBeton = new List<string>()
             {
                 "beton",
-                UP.materials.materialPali.beton.klasaBetonuString ?? "",
+                UP.materials.materialPali.beton.klasaBetonu ?? "",
                 "-",
                 "klasa betonu"
             };
             List<string> rowStal = new List<string>()
             {
                 "stal",
-                UP.materials.materialPali.stalZbroj.gatunekStaliString ?? "",
+                UP.materials.materialPali.stalZbroj.gatunekStali ?? "",
                 "-",
                 "gatunek stali"
             };

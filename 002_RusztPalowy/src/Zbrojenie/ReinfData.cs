@@ -1,5 +1,4 @@
 using LC_CDM;
-using LC_Soils;
 using System;
 using System.Linq;
 

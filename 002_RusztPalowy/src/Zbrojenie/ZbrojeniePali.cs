@@ -276,7 +276,7 @@ namespace RusztPalowy.Zbrojenie
             int count = 0;
             // Cross-section area: a circle from diameter fi, otherwise the rectangle B x H. For
             // example fi = 1.0 gives about 0.785, so 20 m of piles needs about 15.7 of concrete.
-            double Ap = (UP.crossSectionType == Definitions.CrossSectionType.round) ? (Math.PI * Math.Pow(UP.fi, 2) * 0.25) : UP.B * UP.H;
+            double Ap = (UP.crossSectionType == TypPrzekrPopPala.okragly) ? (Math.PI * Math.Pow(UP.fi, 2) * 0.25) : UP.B * UP.H;
             foreach (Podpora.UkladPali zestaw in UP.pilesSets)
             {
                 double concreteConsumption = zestaw.totalPilesLenght * Ap; //objetosc betonu w danym zestawie 
