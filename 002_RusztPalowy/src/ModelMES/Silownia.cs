@@ -1407,7 +1407,7 @@ namespace RusztPalowy.ModelMES {
 				} else {
 					CDMPunkt pocpp = new CDMPunkt();
 					CDMPunkt konpp = new CDMPunkt();
-					double katBelki = CDM.angle(pp, pk);
+					double katBelki = Math.Round(CDM.Rad_Deg(CDM.angle(pp, pk)), 2);
 					this.DajDlugoscBelkiZListyPretow_naKierXlubY(listaSilRozlPoprzesuwananychNaKonPretowejSilyWezlowej, katBelki, ref pocpp, ref konpp);
 					double xlok_p, xlok_k;
 					if (katBelki == 0) {

@@ -658,22 +658,22 @@ namespace RusztPalowy.Podpora
 
                     // listaPkt[1] is the end of B only when there is no left recess. Otherwise it
                     // is LGcL, and the line spans B + cL_B.
-                    elem.DodajWymiar(kpO.listaPkt[0], kpO.listaPkt[1], KierOdsuniecia.doLewej, nadXleft, kolwymiar, "B", string.Format("{0:F2}", B), true, 1, oz);
-                    elem.DodajWymiar(kpO.listaPkt[0], kpO.listaPkt.Last(), KierOdsuniecia.doDolu, kpO.listaPkt[0].PolarD(1, false), kolwymiar, "L", string.Format("{0:F2}", L), true, 1, oz);
+                    elem.DodajWymiar(kpO.listaPkt[0], kpO.listaPkt[1], KierOdsuniecia.lewo, nadXleft, kolwymiar, "B", string.Format("{0:F2}", B), true, 1, oz);
+                    elem.DodajWymiar(kpO.listaPkt[0], kpO.listaPkt.Last(), KierOdsuniecia.dol, kpO.listaPkt[0].PolarD(1, false), kolwymiar, "L", string.Format("{0:F2}", L), true, 1, oz);
                     elem.DodajWymiarLukowy(LDs, 2, CDM.angle(LDs, PDs), CDM.angle(kpO.listaPkt[0], kpO.listaPkt.Last()), kolwymiar, "α", string.Format("{0:F1}", fundAngle), true, 1, oz, 12, 70, 20, SweepDirection.Counterclockwise);
 
                     if (fundType == TypFund.ceowy)
                     {
                         if (cL_B != 0 && cL_L != 0)
                         {
-                            elem.DodajWymiar(kpO.listaPkt[1], kpO.listaPkt[2], KierOdsuniecia.doLewej, nadXleft, kolwymiar, "cLB", string.Format("{0:F2}", cL_B), true, 1, oz);
-                            elem.DodajWymiar(kpO.Id("LGcL"), kpO.Id("PGcL"), KierOdsuniecia.doGory, podXleft, kolwymiar, "cLL", string.Format("{0:F2}", cL_L), true, 1, oz);
+                            elem.DodajWymiar(kpO.listaPkt[1], kpO.listaPkt[2], KierOdsuniecia.lewo, nadXleft, kolwymiar, "cLB", string.Format("{0:F2}", cL_B), true, 1, oz);
+                            elem.DodajWymiar(kpO.Id("LGcL"), kpO.Id("PGcL"), KierOdsuniecia.gora, podXleft, kolwymiar, "cLL", string.Format("{0:F2}", cL_L), true, 1, oz);
                         }
 
                         if (cP_B != 0 && cP_L != 0)
                         {
-                            elem.DodajWymiar(kpO.Id("PG"), kpO.Id("PGcP"), KierOdsuniecia.doPrawej, nadXright, kolwymiar, "cPB", string.Format("{0:F2}", cP_B), true, 1, oz);
-                            elem.DodajWymiar(kpO.Id("LGcP"), kpO.Id("PGcP"), KierOdsuniecia.doGory, podXleft, kolwymiar, "cPL", string.Format("{0:F2}", cP_L), true, 1, oz);
+                            elem.DodajWymiar(kpO.Id("PG"), kpO.Id("PGcP"), KierOdsuniecia.prawo, nadXright, kolwymiar, "cPB", string.Format("{0:F2}", cP_B), true, 1, oz);
+                            elem.DodajWymiar(kpO.Id("LGcP"), kpO.Id("PGcP"), KierOdsuniecia.gora, podXleft, kolwymiar, "cPL", string.Format("{0:F2}", cP_L), true, 1, oz);
                         }
                     }
                 }

@@ -14,11 +14,25 @@ namespace LC_CDM
         public int Count { get { return listaPkt.Count; } }
 
         public void Add(CDMPunkt p) { listaPkt.Add(p); }
-        public CDMPunkt Id(string id) { throw new NotImplementedException(); }
-        public CDMKolekcjaPunktow OdwrocZnakWspY() { throw new NotImplementedException(); }
-        public CDMKolekcjaPunktow PolarP(double d) { throw new NotImplementedException(); }
-        public CDMKolekcjaPunktow Rotacja(CDMPunkt srodek, double kat) { throw new NotImplementedException(); }
-        public CDMPunkt PolygonCentrePoint() { throw new NotImplementedException(); }
+        /// <summary>Punkt o danym ID (null, gdy go nie ma).</summary>
+        public CDMPunkt Id(string id) { return listaPkt.Find(a => a != null && a.ID == id); }
+
+        /// <summary>Kopia z odwróconym znakiem Y (oś Y ekranu skierowana w dół).</summary>
+        public CDMKolekcjaPunktow OdwrocZnakWspY() { return Przeksztalc(a => a.Kopia(a.X, -a.Y, a.Z)); }
+
+        /// <summary>Kopia przesunięta o d wzdłuż +X.</summary>
+        public CDMKolekcjaPunktow PolarP(double d) { return Przeksztalc(a => a.PolarP(d)); }
+
+        /// <summary>Kopia obrócona wokół srodek o kat w stopniach.</summary>
+        public CDMKolekcjaPunktow Rotacja(CDMPunkt srodek, double kat) { return Przeksztalc(a => a.Rotacja(srodek, kat)); }
+
+        /// <summary>Środek ciężkości poligonu (dla poligonu o zerowym polu: średnia punktów).</summary>
+        public CDMPunkt PolygonCentrePoint() { return CDM.PolygonCentrePoint(this, CDM.PolygonArea(this)); }
+
+        private CDMKolekcjaPunktow Przeksztalc(Func<CDMPunkt, CDMPunkt> f)
+        {
+            return new CDMKolekcjaPunktow { listaPkt = listaPkt.ConvertAll(a => f(a)) };
+        }
         public IEnumerator<CDMPunkt> GetEnumerator() { return listaPkt.GetEnumerator(); }
     }
 }

@@ -1,5 +1,4 @@
 // Zastępstwo biblioteki producenta LC_CDM: napisane na podstawie wywołań w programie RusztPalowy.
-using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -26,6 +25,10 @@ namespace LC_CDM
         private readonly List<CDMObiekt> lista = new List<CDMObiekt>();
 
         public void Add(CDMObiekt obj) { lista.Add(obj); }
-        public void Usun(Canvas canvas) { throw new NotImplementedException(); }
+        public void Usun(Canvas canvas)
+        {
+            foreach (CDMObiekt obj in lista) canvas.Children.Remove(obj.element);
+            lista.Clear();
+        }
     }
 }

@@ -25,12 +25,27 @@ namespace LC_CDM
             ID = id; X = x; Y = y; Z = z;
         }
 
-        public CDMPunkt PolarP(double d, bool zmienId = false, string noweId = "") { throw new NotImplementedException(); }
-        public CDMPunkt PolarL(double d, bool zmienId = false, string noweId = "") { throw new NotImplementedException(); }
-        public CDMPunkt PolarG(double d, bool zmienId = false, string noweId = "") { throw new NotImplementedException(); }
-        public CDMPunkt PolarD(double d, bool zmienId = false, string noweId = "") { throw new NotImplementedException(); }
-        public CDMPunkt Rotacja(CDMPunkt srodek, double kat) { throw new NotImplementedException(); }
+        // Kierunki jak na ekranie: P(rawo) +X, L(ewo) -X, G(óra) -Y, D(ół) +Y (oś Y ekranu w dół; obrysy odwraca się OdwrocZnakWspY).
+        public CDMPunkt PolarP(double d, bool zmienId = false, string noweId = "") { return Kopia(X + d, Y, Z, zmienId, noweId); }
+        public CDMPunkt PolarL(double d, bool zmienId = false, string noweId = "") { return Kopia(X - d, Y, Z, zmienId, noweId); }
+        public CDMPunkt PolarG(double d, bool zmienId = false, string noweId = "") { return Kopia(X, Y - d, Z, zmienId, noweId); }
+        public CDMPunkt PolarD(double d, bool zmienId = false, string noweId = "") { return Kopia(X, Y + d, Z, zmienId, noweId); }
 
-        public static CDMPunkt operator +(CDMPunkt p, CDMWektor3D v) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Kopia obrócona wokół srodek o kat w stopniach (dodatni przeciwnie do wskazówek zegara przy osi Y w górę); Z bez zmian.
+        /// </summary>
+        public CDMPunkt Rotacja(CDMPunkt srodek, double kat)
+        {
+            double r = CDM.Deg_Rad(kat), dx = X - srodek.X, dy = Y - srodek.Y;
+            return Kopia(srodek.X + dx * Math.Cos(r) - dy * Math.Sin(r), srodek.Y + dx * Math.Sin(r) + dy * Math.Cos(r), Z);
+        }
+
+        public static CDMPunkt operator +(CDMPunkt p, CDMWektor3D v) { return p.Kopia(p.X + v.X, p.Y + v.Y, p.Z + v.Z); }
+
+        // kopia w nowym miejscu: zachowuje ID i ListaInnychID, chyba że zmienId (wtedy ID = noweId)
+        internal CDMPunkt Kopia(double x, double y, double z, bool zmienId = false, string noweId = "")
+        {
+            return new CDMPunkt(zmienId ? noweId : ID, x, y, z) { ListaInnychID = ListaInnychID == null ? null : new List<string>(ListaInnychID) };
+        }
     }
 }

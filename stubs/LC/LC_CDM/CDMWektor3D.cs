@@ -16,8 +16,8 @@ namespace LC_CDM
         public CDMWektor3D(double x, double y, double z) { X = x; Y = y; Z = z; }
         public CDMWektor3D(CDMPunkt od, CDMPunkt doPkt) : this(doPkt.X - od.X, doPkt.Y - od.Y, doPkt.Z - od.Z) { }
 
-        public double Dlugosc { get { throw new NotImplementedException(); } }
+        public double Dlugosc { get { return Math.Sqrt(X * X + Y * Y + Z * Z); } }
 
-        public static CDMWektor3D operator *(CDMWektor3D v, double k) { throw new NotImplementedException(); }
+        public static CDMWektor3D operator *(CDMWektor3D v, double k) { return new CDMWektor3D(v.X * k, v.Y * k, v.Z * k); }
     }
 }

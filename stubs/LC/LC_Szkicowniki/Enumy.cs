@@ -16,6 +16,6 @@ namespace LC_Szkicowniki
     /// <summary>Zakończenie osi.</summary>
     public enum GrotCzyLotka { Grot }
 
-    /// <summary>Strona odsunięcia linii wymiarowej.</summary>
-    public enum KierOdsuniecia { doPrawej, doLewej, doGory, doDolu }
+    /// <summary>Strona odsunięcia linii wymiarowej; dwa zestawy nazw używane przez wołających (lewo/prawo/gora/dol i do*).</summary>
+    public enum KierOdsuniecia { doPrawej, doLewej, doGory, doDolu, lewo, prawo, gora, dol }
 }
