@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Windows;
+using System.Windows.Markup;
 
 namespace RusztPalowy
 {
@@ -16,6 +18,9 @@ namespace RusztPalowy
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // Wiązania przeliczają liczby w kulturze systemu, tak jak DoubleValidation (przecinek dziesiętny).
+            FrameworkElement.LanguageProperty.OverrideMetadata(typeof(FrameworkElement),
+                new FrameworkPropertyMetadata(XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag)));
 
             bool trybCAD = e.Args.Length > 0;
             if (trybCAD)

@@ -400,7 +400,7 @@ namespace RusztPalowy
                     break;
                 case "C":
                     h1 = data.Geometria.Korp.KorpC.TB_kC_f3;
-                    h2 = data.Geometria.Korp.KorpB.TB_kB_f3 - data.Geometria.Korp.KorpB.TB_kB_f5;
+                    h2 = data.Geometria.Korp.KorpC.TB_kC_f3 - data.Geometria.Korp.KorpC.TB_kC_f5;
                     B = data.Geometria.Korp.KorpC.TB_kC_f2;
                     L = data.Geometria.Rzut.RzutKorpC.TB_rzC_Lf;
                     fundAngle = 90.0;

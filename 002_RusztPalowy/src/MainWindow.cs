@@ -588,6 +588,7 @@ namespace RusztPalowy
 
                 RegisterObjectsToRedraw();
                 RegisterValidations();
+                _page_Zelbet.TBValidationErrorCase += new Action<int>(CheckValidationErrors); //strona nie jest tworzona od nowa po wczytaniu pliku
                 RegisterObjectsChanges(); //jest to wyczulenie na zmianę obiektu dotyczącą jego danych ale bezpośrednio rodzącej potrzebę przebudowania 
                 //modelu MES (inaczej niż rysowania obiektu).
 
@@ -673,6 +674,7 @@ namespace RusztPalowy
             UP.InformMWReinfDataChanged += new Action<bool>(ObjectDataForReinforcementChanged);
             _page_UkladyPali.InformMWReinfDataChanged += new Action<bool>(ObjectDataForReinforcementChanged);
             SMWD.SetDeserializeData += new Action<bool, bool, bool, string>(SetDeserializeData);
+            BAcon.UpdateDataFromBA -= UpdateObjectFromBAfileWhenConnected;
             BAcon.UpdateDataFromBA += new Action<ExchangeData>(UpdateObjectFromBAfileWhenConnected);
         }
 
@@ -1063,6 +1065,15 @@ namespace RusztPalowy
 
         private void NewCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            //nowy projekt: obiekty jak w konstruktorze, rejestracja jak po wczytaniu pliku, flagi startowe
+            UP = new UstrojPalowy(new PodlozeGruntowe());
+            UpdateObjectsAfterLoading();
+            SMWD = new SerializationMWdata();
+            RegisterObjectsToRedraw();
+            RegisterValidations();
+            RegisterObjectsChanges();
+            SetDeserializeData(false, false, false, language);
+            Title = TranslationSource.DDD("fo_newProject");
         }
 
         private void OpenCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -1369,6 +1380,9 @@ namespace RusztPalowy
             // In the unattended mode the input checks are skipped entirely.
             if (BestCADcalc) return true;
 
+            // poziomy z1/z2 warstw wynikają z grubości wpisanych na stronie podłoża
+            UP.PG.setLayersZ1Z2();
+
             bool coords_OK = true;
             bool levels_OK = true;
             bool checking_OK = false; //atrybut na overlapping sprawdzenia
@@ -1603,7 +1617,7 @@ namespace RusztPalowy
         /// </summary>
         /// <param name="filename"></param>
         /// <param name="if2D"></param>
-        public void SaveBitmap(string filename, bool if2D)
+        public string SaveBitmap(string filename, bool if2D)
         {
             Canvas canvas;
             if (!if2D) canvas = myCanvas3D;
@@ -1618,6 +1632,7 @@ namespace RusztPalowy
             string bmpFullPath = texturePath + filename;
 
             RenderujBitmape(baseCanvas, bmpFullPath, 150d, true);
+            return bmpFullPath + ".bmp";
         }
 
         /// <summary>
@@ -2305,8 +2320,12 @@ namespace RusztPalowy
         /// </summary>
         public void UpdateObjectsAfterLoading()
         {
-            _page_UkladyPali.UP = UP;
-            _page_Obciazenia.ManPO = UP.ManPO;
+            // Nowe strony (świeży DataContext i subskrypcje kolekcji), by handlery stron nie mnożyły się przy kolejnych wczytaniach.
+            PG = UP.PG;
+            _page_Podloze = new Page_Podloze();
+            _page_PlytaFund = new Page_PlytaFund();
+            _page_UkladyPali = new Page_UkladyPali(UP);
+            _page_Obciazenia = new Page_Obciazenia(UP.ManPO);
 
             ustawienia3D = new Ustawienia3D();
             drawingMode = TrybRysowania._2D;
@@ -2314,7 +2333,7 @@ namespace RusztPalowy
             if (UP.RezultatyMES != null)
             {
                 KreslarzNaCanvas3D = new Kreslarz3D(ref myCanvas3D, this, UP.RezultatyMES[1].kreator, drawingMode, ustawienia3D);
-                dane3D = new Dane3D(UP, PG, _page_3D, KreslarzNaCanvas3D, ustawienia3D, currentStaticCalculations, BestCADcalc);
+                dane3D = new Dane3D(UP, PG, _page_3D, KreslarzNaCanvas3D, ustawienia3D, false, BestCADcalc); //flagę wyników ustawi SetDeserializeData (tu jest jeszcze z poprzedniego projektu)
             }
 
             // Removing the handler before adding it keeps it from being subscribed twice across

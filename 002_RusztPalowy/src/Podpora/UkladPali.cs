@@ -81,15 +81,16 @@ namespace RusztPalowy.Podpora
         
         /// <summary>
         /// Copies rows through the RzadPali copy constructor. A part that is null in setToCopy
-        /// stays null here. fundType is not copied, so it keeps its default value, and
-        /// populateListOfPiles then skips cL and cP unless that default is ceowy. Pile names are
-        /// not renumbered, so the copied names must already be unique for the dictionary.
+        /// stays null here. fundType is copied, so populateListOfPiles takes cL and cP of a ceowy
+        /// set too. Pile names are not renumbered, so the copied names must already be unique for
+        /// the dictionary.
         /// </summary>
         public UkladPali(int nr, string name, UkladPali setToCopy)
         {
             this.nr = nr;
             this.name = name;
             this.isActive = setToCopy.isActive;
+            this.fundType = setToCopy.fundType;
             listOfPiles = new Dictionary<string, Pal>();
             if (setToCopy.rowsOfPiles_mF != null)
             {

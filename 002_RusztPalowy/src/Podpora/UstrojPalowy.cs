@@ -23,7 +23,7 @@ namespace RusztPalowy.Podpora
     [Serializable]
     public class UstrojPalowy : INotifyPropertyChanged, IDataErrorInfo
     {
-        readonly PodlozeGruntowe PG;
+        public readonly PodlozeGruntowe PG;
         readonly BestCADdata BCdata;
 
         PlytaFund _fundPlate;
