@@ -10,11 +10,10 @@ namespace LC_CDM
     /// </summary>
     public class CDMObiekt
     {
-        public string typ { get; }
-        public UIElement element { get; }
+        internal UIElement element { get; }
         public bool czyRysPoligonWDWG { get; set; }
 
-        public CDMObiekt(string typ, UIElement element) { this.typ = typ; this.element = element; }
+        public CDMObiekt(string typ, UIElement element) { this.element = element; }
     }
 
     /// <summary>
