@@ -5,11 +5,9 @@ namespace Gssoft.Gscad.DatabaseServices
     {
         public TypedValue(int typeCode, object value)
         {
-            TypeCode = typeCode;
             Value = value;
         }
 
-        public int TypeCode { get; }
         public object Value { get; }
     }
 

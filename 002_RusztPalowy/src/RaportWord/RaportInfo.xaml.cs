@@ -63,7 +63,7 @@ namespace RusztPalowy.RaportWord
 
         private void CB_wszystko_Changed(object sender, RoutedEventArgs e)
         {
-            // Handler fires already while InitializeComponent builds the window, before the other boxes exist.
+            // Zdarzenie przychodzi już w InitializeComponent, zanim powstaną pozostałe pola wyboru.
             if (CB_zrodla == null) return;
             foreach (CheckBox cb in czesciRaportu)
                 cb.IsChecked = CB_wszystko.IsChecked == true;
