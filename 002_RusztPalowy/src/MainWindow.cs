@@ -566,6 +566,7 @@ namespace RusztPalowy
 
             if (!BestCADcalc)
             {
+                TranslationSource.Instance.CurrentCulture = new CultureInfo("pl-PL"); //listy w UP wypełniane są w języku okna
                 PG = new PodlozeGruntowe();
                 UP = new UstrojPalowy(PG);
 
@@ -2326,6 +2327,7 @@ namespace RusztPalowy
             _page_PlytaFund = new Page_PlytaFund();
             _page_UkladyPali = new Page_UkladyPali(UP);
             _page_Obciazenia = new Page_Obciazenia(UP.ManPO);
+            CheckValidationErrors(0); //błędy zostały na usuniętych stronach
 
             ustawienia3D = new Ustawienia3D();
             drawingMode = TrybRysowania._2D;

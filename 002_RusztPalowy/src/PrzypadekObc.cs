@@ -346,10 +346,10 @@ namespace RusztPalowy
                             valueX, firstBar.Nr, lenX, Math.Round(lenX + len, 3), false);
                 }
                 // Loads the first pile from its top down to lastPileLoadLenght, measured along the
-                // pile by dividing the depth by |cos alfaY|.
+                // pile by dividing the depth by |cos alfaY|, with alfaY converted from degrees.
                 if (BCdata.lastPileLoadLenght != 0 && BCdata.lastPileLoadValue != 0)
                 {
-                    var cosa = Math.Abs(Math.Cos(firstPile.alfaY));
+                    var cosa = Math.Abs(Math.Cos(firstPile.alfaY * Math.PI / 180));
                     // Guards the division when the cosine is exactly zero.
                     if (cosa == 0) cosa = 1;
                     foreach (var bar in firstPile.MESbars.listaPretow3D)

@@ -55,8 +55,14 @@ namespace RusztPalowy.MainWindowPages
 
         private void OnCurrentSetChanged(object source, EventArgs e)
         {
-            // A new current set can replace the grids' ItemsSource collections, so the references
-            // are read again and the handlers are moved onto the new collections.
+            // A new current set can replace the grids' ItemsSource collections, so the handlers
+            // leave the previous set's collections and move onto the new ones.
+            if (UP != null)
+            {
+                if (rows_mF != null) rows_mF.CollectionChanged -= UP.rows_mF_CollectionChanged;
+                if (rows_cL != null) rows_cL.CollectionChanged -= UP.rows_cL_CollectionChanged;
+                if (rows_cP != null) rows_cP.CollectionChanged -= UP.rows_cP_CollectionChanged;
+            }
             rows_mF = DG_rzedyCzZasadnFund.ItemsSource as ObservableCollection<Podpora.RzadPali>;
             rows_cL = DG_rzedyCzCeowaL.ItemsSource as ObservableCollection<Podpora.RzadPali>;
             rows_cP = DG_rzedyCzCeowaP.ItemsSource as ObservableCollection<Podpora.RzadPali>;

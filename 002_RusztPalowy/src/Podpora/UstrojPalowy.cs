@@ -1738,6 +1738,11 @@ namespace RusztPalowy.Podpora
                 int newNr = pilesSets.Count > 1 ? pilesSets[e.NewStartingIndex - 1].nr + 1 : 1;
                 pilesSets[e.NewStartingIndex].nr = newNr;
                 pilesSets[e.NewStartingIndex].name = TranslationSource.DDD("c_addPileSet") + Convert.ToString(newNr);
+                if (pilesSets[e.NewStartingIndex].fundType != fundPlate.fundType)
+                {
+                    pilesSets[e.NewStartingIndex].fundType = fundPlate.fundType;
+                    pilesSets[e.NewStartingIndex].InitializeStartRowsInCfundParts(fundPlate.fundAngle);
+                }
                 pilesSets[e.NewStartingIndex].passFundAngleToAllRows(fundPlate.fundAngle);
                 applyDrawingActionsToRows();
             }

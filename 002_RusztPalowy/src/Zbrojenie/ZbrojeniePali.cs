@@ -212,6 +212,9 @@ namespace RusztPalowy.Zbrojenie
         /// </summary>
         public void CalculateAllData(Podpora.UstrojPalowy UP)
         {
+            // Resets to the first load case so the layout selected below does not index a case id
+            // that a new layout may lack.
+            LoadCaseID = 0;
             CreatePilesSetsAndLoadCasesList(UP);
             CalculateConcreteConsumptionAndTotalLength(UP);
 
@@ -222,10 +225,6 @@ namespace RusztPalowy.Zbrojenie
             totalPilesLenghtInSets = GiveListOftotalLenghts(UP);
 
             CalculatePrices();
-
-            // Resets to the first load case so the layout selected below does not index a case id
-            // that a new layout may lack.
-            LoadCaseID = 0;
 
             activePileSet = (pileSets.Count > 0) ? pileSets[0] : null;
 
