@@ -25,7 +25,7 @@ public class DpiHelper
             // M11 is the horizontal device scale, for example 1.25 at 125 %, which gives 120 DPI.
             dpiXActual = 96 * source.CompositionTarget.TransformToDevice.M11;
         }
-        return pixels * (25.4 / dpiXActual); // 25.4 mm = 1 cal
+        return pixels * (dpiXActual / 96) * (25.4 / dpiXActual); // 25.4 mm = 1 cal
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ public class DpiHelper
         {
             dpiXActual = 96 * source.CompositionTarget.TransformToDevice.M11;
         }
-        // At 96 DPI, 1 mm is about 3.78 px, and at 120 DPI it is about 4.72 px.
-        return millimeters * (dpiXActual / 25.4); // 25.4 mm = 1 cal
+        // At 96 DPI, 1 mm is about 3.78 px, and at 120 DPI it is about 4.72 device px, still 3.78 logical px.
+        return millimeters * (dpiXActual / 25.4) / (dpiXActual / 96); // 25.4 mm = 1 cal
     }
 }
