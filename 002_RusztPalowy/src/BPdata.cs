@@ -105,13 +105,12 @@ namespace RusztPalowy
         }
 
         /// <summary>
-        /// Read-only and never assigned here, so it always returns false. The stored flag is
-        /// czySPOISTYZapis.
+        /// Read-only; it returns the stored flag czySPOISTYZapis.
         /// </summary>
         private bool _czySpoisty;
         public bool CZYSPOISTY
         {
-            get { return this._czySpoisty; }
+            get { return this._czySpoistyZapis; }
         }
 
         private bool _czySpoistyZapis;
