@@ -496,7 +496,7 @@ namespace RusztPalowy
                     DodajLabeleWartosciObc();
 
                     //jeżeli jest wizualizacja i kliknięto,
-                    if (czyWizualizacjaPali && activePileNr != -1 && SelectedModel != null)
+                    if (czyWizualizacjaPali && activePileNr != -1 && SelectedModel != null && zmianaElementu == false)
                     {
                         FillPileResultsData(activePileNr);
                     }
@@ -830,7 +830,7 @@ namespace RusztPalowy
             this.page3D = page3D;
             this.KreslarzNaCanvas3D = KreslarzNaCanvas3D;
             this.ust3D = ust3D;
-            this.wynikiStatykiAktualne = wynikiStatykiAktualne;
+            this._wynikiStatykiAktualne = wynikiStatykiAktualne;
             this.BestCADcalc = BestCADcalc;
             // The page and the drawer get a back-reference to this object, which the bindings use.
             page3D.dane3D = this;
@@ -1098,6 +1098,7 @@ namespace RusztPalowy
         private void TworzDynamiczneDaneObciazen()
         {
             this.ListaDanychObciazen = new Dictionary<Obc3D, List<DaneObc>>();
+            if (aktywnyPrzypStatObc == null) { return; }
             DaneObc daneObc;
             Silownia silownia = null;
             foreach (Obc3D obciazenie in Enum.GetValues(typeof(Obc3D)))
@@ -1937,7 +1938,7 @@ namespace RusztPalowy
         {
             this.PileKnotsResults.Clear();
             var pile = this.UP.pilesSets.ToList().Find(a=>a.nr == aktywnyElem.nr).listOfPiles.Values.ToList().Find(a=> a.nr == pileNr);
-            if (this.UP.RezultatyMES[aktywnyElem.nr].kolPrzypObc != null && this.UP.RezultatyMES[aktywnyElem.nr].wynikiMES != null)
+            if (this.UP.RezultatyMES[aktywnyElem.nr].kolPrzypObc != null && this.UP.RezultatyMES[aktywnyElem.nr].wynikiMES != null && aktywnyPrzypStatObc != null)
             {
                 Silownia silownia = this.UP.RezultatyMES[aktywnyElem.nr].kolSilowniDlaPrzypObc[aktywnyPrzypStatObc.id];//deklaracja kontekstu dla system elementu skonczonego
                 var wynikiMES = this.UP.RezultatyMES[aktywnyElem.nr].wynikiMES.Rezultaty[aktywnyPrzypStatObc.id];///deklaracja wyników dla systemu elementu skonczonego
