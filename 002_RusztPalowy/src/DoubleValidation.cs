@@ -23,9 +23,9 @@ namespace RusztPalowy
 
                 if (valueAsString.Length > 0)
                 {
-                    // Turns dots into commas so that either separator parses under a comma-decimal
-                    // culture.
-                    valueAsString = valueAsString.Replace(".", ",");
+                    // Turns dots into the current culture's decimal separator so that either separator
+                    // parses under a comma-decimal culture.
+                    valueAsString = valueAsString.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                     proposedValue = Double.Parse(valueAsString);
                 }
             }
