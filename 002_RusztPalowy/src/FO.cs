@@ -320,9 +320,9 @@ namespace RusztPalowy
                         //Check for letters
                         for (int m = 0; m < clipboardLines.Length; m++)
                         {
-                            // The bound is the width of the last line read, not of the current
-                            // row.
-                            for (int i = StartColumnWithOutput; i < grupOfValues.Count(); i++)
+                            // The bound is the width of the first line, which is the full
+                            // row of Results.
+                            for (int i = StartColumnWithOutput; i < ColumnsNum; i++)
                             {
                                 double dbl;
                                 bool ans;
