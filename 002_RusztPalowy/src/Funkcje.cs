@@ -216,11 +216,12 @@ namespace RusztPalowy
             foreach (var lst in lstlstStr)
             {
                 string joinedByTab = "";
+                bool first = true;
 
                 foreach (var value in lst)
                 {
-                    if (joinedByTab == "")
-                    { joinedByTab = value; }
+                    if (first)
+                    { joinedByTab = value; first = false; }
                     else
                     { joinedByTab += ";" + value; }
 
