@@ -1645,7 +1645,7 @@ namespace RusztPalowy
             // The same mesh is moved again each pass, so each copy lands one step beyond the
             // previous one. The 0.01 tolerance keeps the end arrow when rounding leaves delta just
             // above dlObc.
-            while (delta <= dlObc + 0.01)
+            while (deltaObc > 0 && delta <= dlObc + 0.01)
             {
                 //liniowe
                 TranslateTransform3D tr = new TranslateTransform3D(wektObc * (deltaObc / dlObc));
