@@ -296,6 +296,8 @@ namespace RusztPalowy
                     else
                         FO.allowToChangeProperty = true;
                 }
+                else
+                    FO.allowToChangeProperty = true;
             }
         }
 
@@ -1009,7 +1011,11 @@ namespace RusztPalowy
                 currentStaticCalculations = false;
                 staticCalculationsInProgress = true;
                 if(connectedToBA)
-                    connectedToBA = false;
+                {
+                    _connectedToBA = false;
+                    NotifyChange(nameof(connectedToBA));
+                    if (tokenSource != null) tokenSource.Cancel();
+                }
                 CalculateMES();
                 NawiRezultStatyka.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 staticCalculationsInProgress = false;
