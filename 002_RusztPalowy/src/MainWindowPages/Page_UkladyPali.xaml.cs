@@ -98,6 +98,7 @@ namespace RusztPalowy.MainWindowPages
                 pilesSets = DG_ukladyPali.ItemsSource as ObservableCollection<Podpora.UkladPali>;
                 // ItemsSource is cast with as, so a grid bound to another collection type gives
                 // null here and this line throws.
+                pilesSets.CollectionChanged -= UP.pilesSets_CollectionChanged;
                 pilesSets.CollectionChanged += UP.pilesSets_CollectionChanged;
             }
             if (DG_rzedyCzZasadnFund != null && DG_rzedyCzCeowaL != null && DG_rzedyCzCeowaP != null)
