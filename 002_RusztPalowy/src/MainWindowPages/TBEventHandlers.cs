@@ -71,11 +71,12 @@ namespace RusztPalowy.MainWindowPages
 
         public void LostFocusEventTBNaCanvas(object sender, RoutedEventArgs e)
         {
-            // Both flags are cleared before the check, so losing focus always hides the box.
-            czyLabelAktywny = false;
+            // The mouse flag is cleared before the check and the label flag after it, so losing
+            // focus always hides the box.
             czyMyszkaNadAktywnymLabelem = false;
 
             WyjscieZEdycjiTBNaCanvas();
+            czyLabelAktywny = false;
         }
 
         private string NazwaLabelaNaCanvas = "";
@@ -148,6 +149,7 @@ namespace RusztPalowy.MainWindowPages
                 default:
                     break;
             }
+            if (Binding.Path == null) Binding.Mode = BindingMode.OneWay;
             // Replacing the binding on the same TextProperty drops the previous label's binding.
             TBNaCanvas.SetBinding(TextBox.TextProperty, Binding);
 
@@ -162,9 +164,9 @@ namespace RusztPalowy.MainWindowPages
             switch (e.Key)
             {
                 case Key.Tab:
-                    // Enabling AcceptsTab on the first Tab keeps later Tab presses inside the box
-                    // instead of moving focus.
-                    TBNaCanvas.AcceptsTab = true;
+                    // Keeping AcceptsTab off lets later Tab presses end editing instead of staying
+                    // inside the box.
+                    TBNaCanvas.AcceptsTab = false;
                     TBNaCanvas.Visibility = Visibility.Hidden;
                     break;
                 case Key.Return:
