@@ -587,7 +587,7 @@ namespace RusztPalowy.ModelMES
                     ID = pkt.ID == "f" ? "f" : "k";
                 }
 
-                isKnot = pkt.ID == "k" ? true : false;
+                isKnot = ID == "k" ? true : false;
 
                 newKnot = new CDMPunkt(ID, pkt.X + dX, Yfake);
             }
@@ -2412,11 +2412,10 @@ namespace RusztPalowy.ModelMES
             }
             else
             {
-                // Looks for a name with the "row-" prefix. Because Contains is used, row 1 also
-                // matches a name such as "11-2".
+                // Looks for a name that starts with the "row-" prefix.
                 string ecx = Convert.ToString(rowNr + "-");
 
-                if (pkt.ID.Contains(ecx))
+                if (pkt.ID.StartsWith(ecx, StringComparison.Ordinal))
                 {
                     return pkt.ID;
                 }
@@ -2426,7 +2425,7 @@ namespace RusztPalowy.ModelMES
                     {
                         foreach (string s in pkt.ListaInnychID)
                         {
-                            if (s.Contains(ecx))
+                            if (s.StartsWith(ecx, StringComparison.Ordinal))
                             {
                                 return s;
                             }
@@ -2574,7 +2573,7 @@ namespace RusztPalowy.ModelMES
 
                 KolPretowKonstrPodlFundWRzedach[1].Add(nrPret);
 
-                UP.fundPlate.MESbars[1].Add(nrPret);
+                UP.fundPlate.MESbars[setOfPiles.nr].Add(nrPret);
 
                 barID++;
             }
