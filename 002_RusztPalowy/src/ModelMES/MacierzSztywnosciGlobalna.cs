@@ -195,6 +195,11 @@ namespace RusztPalowy.ModelMES
             // 3, 3 and 1.
             int size = (Kreator.KolPretowAll.listaPretow3D.Count / liczbaWatkow)+1;
             List<List<Pret3D>> grupyPretow = PodzielPrety(Kreator.KolPretowAll.listaPretow3D, size);
+            while (grupyPretow.Count < liczbaWatkow) grupyPretow.Add(new List<Pret3D>());
+            macK0 = new SparseMatrix(LiczbaStopSwobUkladu, LiczbaStopSwobUkladu);
+            macK1 = new SparseMatrix(LiczbaStopSwobUkladu, LiczbaStopSwobUkladu);
+            macK2 = new SparseMatrix(LiczbaStopSwobUkladu, LiczbaStopSwobUkladu);
+            macK3 = new SparseMatrix(LiczbaStopSwobUkladu, LiczbaStopSwobUkladu);
 
             await Task.Run(() =>
             {
@@ -240,9 +245,8 @@ namespace RusztPalowy.ModelMES
                 CompressedColumnStorage<double> macK_pret;
                 foreach (Pret3D pret in grupa)
                 {
-                    // A cancellation request stops the loop early, leaving macK0 as a partial sum
-                    // or null.
-                    if (worker.CancellationPending) return;
+                    // A cancellation request stops the loop early, leaving macK0 null.
+                    if (worker.CancellationPending) { macK0 = null; return; }
 
                     macK_pret = ListaMacierzyTopologii[pret.ID].macierz.
                     Multiply(ListaMacierzySztywnosciPretow_GLOB[pret.ID].MacierzSztywnosciElementu).
@@ -267,7 +271,7 @@ namespace RusztPalowy.ModelMES
                 CompressedColumnStorage<double> macK_pret;
                 foreach (Pret3D pret in grupa)
                 {
-                    if (worker.CancellationPending) return;
+                    if (worker.CancellationPending) { macK1 = null; return; }
 
                     macK_pret = ListaMacierzyTopologii[pret.ID].macierz.
                     Multiply(ListaMacierzySztywnosciPretow_GLOB[pret.ID].MacierzSztywnosciElementu).
@@ -292,7 +296,7 @@ namespace RusztPalowy.ModelMES
                 CompressedColumnStorage<double> macK_pret;
                 foreach (Pret3D pret in grupa)
                 {
-                    if (worker.CancellationPending) return;
+                    if (worker.CancellationPending) { macK2 = null; return; }
 
                     macK_pret = ListaMacierzyTopologii[pret.ID].macierz.
                     Multiply(ListaMacierzySztywnosciPretow_GLOB[pret.ID].MacierzSztywnosciElementu).
@@ -317,7 +321,7 @@ namespace RusztPalowy.ModelMES
                 CompressedColumnStorage<double> macK_pret;
                 foreach (Pret3D pret in grupa)
                 {
-                    if (worker.CancellationPending) return;
+                    if (worker.CancellationPending) { macK3 = null; return; }
 
                     macK_pret = ListaMacierzyTopologii[pret.ID].macierz.
                     Multiply(ListaMacierzySztywnosciPretow_GLOB[pret.ID].MacierzSztywnosciElementu).
