@@ -222,7 +222,7 @@ namespace RusztPalowy.ModelMES
 
               // A limit force points the same way as the reaction and has the size of Rgrx or
               // Rgry; e.g. Fx = -35 with Rgrx = 20 gives a force of -20.
-              if (Math.Abs(Fx_MES) > rData.Rgrx && Math.Abs(Fy_MES) > rData.Rgry)
+              if (Math.Abs(Fx_MES) > rData.Rgrx && !BCmode && Math.Abs(Fy_MES) > rData.Rgry)
               {
                 double Fx_task = wezel_ReakcjeMES.Fx > 0 ? rData.Rgrx : -rData.Rgrx;
                 double Fy_task = wezel_ReakcjeMES.Fy > 0 ? rData.Rgry : -rData.Rgry;
