@@ -541,7 +541,7 @@ namespace RusztPalowy.ModelMES {
 					// Absolute positions must lie in [0, DL] of the member and relative ones in
 					// [0, 1]. The same load can meet both conditions and be removed twice; the
 					// second Remove finds nothing.
-					if (!sila.CzyWzgledny && (sila.XlokPreta < 0 || sila.XlokPreta > this.Kreator.KolPretowAll.Id(sila.IDpreta).DL) || !Kreator.KolPretowAll.CzyIstnieje(sila.IDpreta)) {
+					if (!Kreator.KolPretowAll.CzyIstnieje(sila.IDpreta) || !sila.CzyWzgledny && (sila.XlokPreta < 0 || sila.XlokPreta > this.Kreator.KolPretowAll.Id(sila.IDpreta).DL)) {
 						UsunNieprawidlowaPojedynczaSileSkupionaZListy(sila);
 					}
 					if (sila.CzyWzgledny && (sila.XlokPreta < 0 || sila.XlokPreta > 1) || !Kreator.KolPretowAll.CzyIstnieje(sila.IDpreta)) {
@@ -559,7 +559,7 @@ namespace RusztPalowy.ModelMES {
 			for (int i = countMomentow - 1; i > -1; i--) {
 				MomentSkupiony moment = KolObciazen.listaMomentowSkupionych[i];
 				if (moment.typ == TypSily.pretowa_lok) {
-					if (!moment.CzyWzgledny && (moment.XlokPreta < 0 || moment.XlokPreta > this.Kreator.KolPretowAll.Id(moment.IDpreta).DL) || !Kreator.KolPretowAll.CzyIstnieje(moment.IDpreta)) {
+					if (!Kreator.KolPretowAll.CzyIstnieje(moment.IDpreta) || !moment.CzyWzgledny && (moment.XlokPreta < 0 || moment.XlokPreta > this.Kreator.KolPretowAll.Id(moment.IDpreta).DL)) {
 						UsunNieprawidlowyPojedynczyMomentSkupionyZListy(moment);
 					}
 					if (moment.CzyWzgledny && (moment.XlokPreta < 0 || moment.XlokPreta > 1) || !Kreator.KolPretowAll.CzyIstnieje(moment.IDpreta)) {
@@ -956,7 +956,7 @@ namespace RusztPalowy.ModelMES {
 							kolPunktowSkrajneZmodyf.listaPkt[i], kolPunktowSkrajneZmodyf.listaPkt[i + 1], 3);
 						if (CDM.CzyDwaOdcinkiSiePrzecinaja(pp2, sp[0], sp[1], kolPunktowSkrajneZmodyf.listaPkt[i],
 							    kolPunktowSkrajneZmodyf.listaPkt[i + 1], 3, true)) {
-							if (pp2.X != pktPrzec.X && pp2.Y != pktPrzec.Y) {
+							if (pp2.X != pktPrzec.X || pp2.Y != pktPrzec.Y) {
 								break;
 							}
 						}
@@ -1093,7 +1093,7 @@ namespace RusztPalowy.ModelMES {
 						} else if (xglob_p <= dlBelki1 && xglob_k > dlBelki1 && xglob_k < dlBelki2) { //wystaje tylko lewy punkt
 							xlok_p = 0;
 							xlok_k = xglob_k - dlBelki1;
-						} else if (xglob_p > dlBelki1 && xglob_p < dlBelki2 && xglob_k > dlBelki2) { //wystaje tylko prawy punkt
+						} else if (xglob_p > dlBelki1 && xglob_p < dlBelki2 && xglob_k >= dlBelki2) { //wystaje tylko prawy punkt
 							xlok_p = xglob_p - dlBelki1;
 							xlok_k = p.DL;
 						} else if (xglob_p > dlBelki1 && xglob_k < dlBelki2) { //wszystko miesci sie w danym pret'cie
@@ -1191,7 +1191,7 @@ namespace RusztPalowy.ModelMES {
 				} else {
 					double kat = CDM.Deg_Rad(siła.katX0Y);
 					// An angled line load turns qx and qy into X and Y totals by the angle.
-					qxSkladowa = Math.Round(siła.qx * dl * Math.Cos(kat) + siła.qy * dl * Math.Sin(kat), 2);
+					qxSkladowa = Math.Round(siła.qx * dl * Math.Cos(kat) - siła.qy * dl * Math.Sin(kat), 2);
 					qySkladowa = Math.Round(siła.qy * dl * Math.Cos(kat) + siła.qx * dl * Math.Sin(kat), 2);
 				}
 				double warKontrolna_qz = 0;
@@ -1303,7 +1303,7 @@ namespace RusztPalowy.ModelMES {
 								qyRozlozone = siła.qy * dl;
 							} else {
 								double kat = CDM.Deg_Rad(siła.katX0Y);
-								qxRozlozone = Math.Round(siła.qx * dl * Math.Cos(kat) + siła.qy * dl * Math.Sin(kat), 3);
+								qxRozlozone = Math.Round(siła.qx * dl * Math.Cos(kat) - siła.qy * dl * Math.Sin(kat), 3);
 								qyRozlozone = Math.Round(siła.qy * dl * Math.Cos(kat) + siła.qx * dl * Math.Sin(kat), 3);
 							}
 							double qzRozlozone = siła.qz * dl;
@@ -1491,7 +1491,7 @@ namespace RusztPalowy.ModelMES {
 				qyRozlozone = sila.qy * dl;
 			} else {
 				double kat = CDM.Deg_Rad(sila.katX0Y);
-				qxRozlozone = Math.Round(sila.qx * dl * Math.Cos(kat) + sila.qy * dl * Math.Sin(kat), 3);
+				qxRozlozone = Math.Round(sila.qx * dl * Math.Cos(kat) - sila.qy * dl * Math.Sin(kat), 3);
 				qyRozlozone = Math.Round(sila.qy * dl * Math.Cos(kat) + sila.qx * dl * Math.Sin(kat), 3);
 			}
 
@@ -1853,6 +1853,7 @@ namespace RusztPalowy.ModelMES {
 						}
 
 					}
+					roboczaListkaPkt = new CDMKolekcjaPunktow();
 					roboczaListkaPkt.Add(pkt1);
 					roboczaListkaPkt.Add(pkt2);
 					roboczaListkaPkt.Add(p);
