@@ -358,6 +358,7 @@ namespace RusztPalowy.ModelMES
             else
             {
                 ListaReakcjiTym = null;
+                SumaReakcji_Tym = new SumaReakcje();
             }
         }
         #endregion private void WyznaczReakcje()
