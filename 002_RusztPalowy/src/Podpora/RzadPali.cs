@@ -245,8 +245,8 @@ namespace RusztPalowy.Podpora
             double fundAngleInRadians = fundAngle * Math.PI / 180;
             // X sits on the foundation line, shifted by Y / tan(angle) and then by X0. For
             // example, at 45° with Y = 2 and X0 = 1, startX = 2 + 1 = 3. At 90° the tangent is
-            // huge, so the shift is close to zero. At 0° the shift is infinite.
-            double startX = Y / Math.Tan(fundAngleInRadians) + X0;
+            // huge, so the shift is close to zero. At 0° the shift is infinite unless Y is 0.
+            double startX = (Y == 0 ? 0 : Y / Math.Tan(fundAngleInRadians)) + X0;
             if (piles != null)                                           
             {
                 foreach (Pal p in piles)
@@ -274,8 +274,8 @@ namespace RusztPalowy.Podpora
         private void updateXcoordWithX0change()     //gdy zmienimy X0 to parę danych trzeba zmienić
         {
             double fundAngleInRadians = fundAngle * Math.PI / 180;
-            double startX = Y / Math.Tan(fundAngleInRadians) + X0;
-            // The guard comes after startX is computed, so division still happens when the row is
+            double startX = (Y == 0 ? 0 : Y / Math.Tan(fundAngleInRadians)) + X0;
+            // The guard comes after startX is computed, so division can still happen when the row is
             // empty or flagged.
             if (piles != null && !complexChange)
             {
