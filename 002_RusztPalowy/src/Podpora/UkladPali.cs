@@ -765,7 +765,7 @@ namespace RusztPalowy.Podpora
                                     }
                                     else
                                     {
-                                        if (pile.wspY <= dist2)
+                                        if (pile.wspX >= dist2)
                                         {
                                             if (rows_cP == null || rows_cP.Count == 0) return 0.0;
                                             return rows_cP[0] + fp.B - row.Y;
@@ -792,7 +792,7 @@ namespace RusztPalowy.Podpora
                                         return 0.5 * (R21 + R22);
 
                                     }
-                                    else if (pile.wspY <= dist2)
+                                    else if (pile.wspX >= dist2)
                                     {
                                         if (rows_cP == null || rows_cP.Count == 0) return R21;
                                         double R22 = rows_cP[0] + fp.B - row.Y;
