@@ -1882,6 +1882,11 @@ namespace RusztPalowy.Podpora
                 MessageBox.Show(TranslationSource.DDD("c_fundCalcCanceled"));
                 ObliczeniaPropertyChanged(false, false);
             }
+            else if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+                ObliczeniaPropertyChanged(false, false);
+            }
             else
                 ObliczeniaPropertyChanged(false, true);
         }
