@@ -335,8 +335,8 @@ namespace RusztPalowy
                     double sumLen = lastKnotX - Kreator.KolPretowKonstrPodlFundWRzedach[1].listaPretow3D[0].Wi.pkt.X;
                     double len = BCdata.loadWidth * sumLen;
                     // Centres the loaded stretch. For example sumLen = 10 and loadWidth = 0.4 give
-                    // len = 4 and a start at lenX = 3.
-                    double lenX = 0.5 * (sumLen - len);
+                    // len = 4 and a start 3 past the row's first node.
+                    double lenX = firstBar.Wi.pkt.X + 0.5 * (sumLen - len);
                     if (zestawSil.My != 0)
                         silka.DodajMomentRozlozonyLiniowyDoKonkretnejBelkiPod(firstBar.Nr, ObcUklad.glob,
                             0, zestawSil.My, 0, lenX, len, 0.5);
