@@ -314,7 +314,7 @@ namespace RusztPalowy.Zbrojenie
                         int numOfPile = 0;
                         foreach (Podpora.Pal pal in zestaw.listOfPiles.Values)
                         {
-                            int maxNrOfBarsInPile = lastLoadCase.pilesReinfData[numOfPile].nrOfBars;
+                            int maxNrOfBarsInPile = (lastLoadCase.pilesReinfData[numOfPile] != null) ? lastLoadCase.pilesReinfData[numOfPile].nrOfBars : 0;
                             lenghtOfBarsInSet += Ap * maxNrOfBarsInPile * pal.L;
 
                             if (maxNrOfBarsInPile > maxNrOfBarsInSet)
