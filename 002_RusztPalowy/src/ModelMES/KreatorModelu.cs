@@ -386,13 +386,13 @@ namespace RusztPalowy.ModelMES
 
                     if (fundPart == CzescFund.cL)
                     {
-                        string kex = "cL";
+                        string edgeId = "cL";
 
                         foreach (CDMPunkt d in kp.listaPkt) // pętla wyliczająca przeniesienia każdego węzła (przesunięcie co do X)
                         {
                             // The cL flange runs from the start of the plate up to its "cL" edge
                             // point, and the loop stops after adding that point.
-                            string t = PointContainsID(d, kex) ? kex : null;
+                            string t = PointContainsID(d, edgeId) ? edgeId : null;
 
                             AddSingleKnot(false, d, knot, dX, UP, setOfPiles, KolWezTym, ref knotId, ref nrOfTheRowLocal, 0.0, dYcPart, t);
 
@@ -407,7 +407,7 @@ namespace RusztPalowy.ModelMES
                     }
                     else
                     {
-                        string kex = "cP";
+                        string edgeId = "cP";
                         string t;
                         bool found = false;
 
@@ -415,9 +415,9 @@ namespace RusztPalowy.ModelMES
                         {
                             if (!found)
                             {
-                                if (PointContainsID(d, kex))
+                                if (PointContainsID(d, edgeId))
                                 {
-                                    t = kex;
+                                    t = edgeId;
                                     found = true;
                                 }
                                 else
@@ -488,11 +488,11 @@ namespace RusztPalowy.ModelMES
                     {
                         if (fundPart == CzescFund.cL)
                         {
-                            string kex = "cL";
+                            string edgeId = "cL";
 
                             foreach (CDMPunkt d in kp.listaPkt) // pętla wyliczająca przeniesienia każdego węzła (przesunięcie co do X)
                             {
-                                string t = PointContainsID(d, kex) ? kex : null;
+                                string t = PointContainsID(d, edgeId) ? edgeId : null;
 
                                 AddSingleKnot(true, d, null, dX, UP, setOfPiles, KolWezTym, ref knotId, ref nrOfTheRowLocal, node.Y, 0.0, t);
 
@@ -507,7 +507,7 @@ namespace RusztPalowy.ModelMES
                         }
                         else
                         {
-                            string kex = "cP";
+                            string edgeId = "cP";
                             string t;
                             bool found = false;
 
@@ -515,9 +515,9 @@ namespace RusztPalowy.ModelMES
                             {
                                 if (!found)
                                 {
-                                    if (PointContainsID(d, kex))
+                                    if (PointContainsID(d, edgeId))
                                     {
-                                        t = kex;
+                                        t = edgeId;
                                         found = true;
                                     }
                                     else
@@ -2413,9 +2413,9 @@ namespace RusztPalowy.ModelMES
             else
             {
                 // Looks for a name that starts with the "row-" prefix.
-                string ecx = Convert.ToString(rowNr + "-");
+                string rowPrefix = rowNr + "-";
 
-                if (pkt.ID.StartsWith(ecx, StringComparison.Ordinal))
+                if (pkt.ID.StartsWith(rowPrefix, StringComparison.Ordinal))
                 {
                     return pkt.ID;
                 }
@@ -2425,7 +2425,7 @@ namespace RusztPalowy.ModelMES
                     {
                         foreach (string s in pkt.ListaInnychID)
                         {
-                            if (s.StartsWith(ecx, StringComparison.Ordinal))
+                            if (s.StartsWith(rowPrefix, StringComparison.Ordinal))
                             {
                                 return s;
                             }
