@@ -1,4 +1,4 @@
-// Zastępstwo API programu CAD (Gssoft.Gscad), napisane na podstawie wywołań w 003_CADPolecenia/src/Commands.cs.
+// Zastępstwo API programu CAD (Gssoft.Gscad), napisane na podstawie wywołań w CADPolecenia/src/Commands.cs.
 namespace Gssoft.Gscad.DatabaseServices
 {
     public class TypedValue
