@@ -27,13 +27,13 @@ public class Przeliczanie
 	public static (double X, double Y) CoordinatesMeterToPixels(double x, double y, double xStart, double yStart, double ScaleX, double ScaleY, double pixMarginOffsetLeft, double pixMarginOffsetBottom, double pixHeight)
 	{
 		// przeliczanie współrzednych
-		double pixX = ((x - xStart) * 1000 / ScaleX);
-		// Millimetres on paper, despite the name; 1 m at scale 500 gives 2 mm.
-		double pixY = ((y - yStart) * 1000 / ScaleY);
-		double xInPixel = DpiHelper.MillimetersToPixels(pixX) + pixMarginOffsetLeft;
+		double mmX = ((x - xStart) * 1000 / ScaleX);
+		// Millimetres on paper; 1 m at scale 500 gives 2 mm.
+		double mmY = ((y - yStart) * 1000 / ScaleY);
+		double xInPixel = DpiHelper.MillimetersToPixels(mmX) + pixMarginOffsetLeft;
 		// Inverse of the Y conversion: subtract from the bottom margin line, so larger y sits
 		// higher on screen.
-		double yInPixel = pixHeight - pixMarginOffsetBottom - DpiHelper.MillimetersToPixels(pixY);
+		double yInPixel = pixHeight - pixMarginOffsetBottom - DpiHelper.MillimetersToPixels(mmY);
 		return (xInPixel, yInPixel);
 	}
 }

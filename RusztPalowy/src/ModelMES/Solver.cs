@@ -80,7 +80,7 @@ namespace RusztPalowy.ModelMES
     {
       bool czyWymuszeniaKinema = false;
       bool podporaSprezysta = false;
-      bool osiadaniePodpNiesprezyste = false;
+      bool osiadaniePodpSprezystej = false;
 
       // Settlements are applied only when the list holds entries; Count_O > 0 is required as well
       // as a non-null list.
@@ -103,18 +103,17 @@ namespace RusztPalowy.ModelMES
       }
 
       int i, j, k;
-      // Despite its name, osiadaniePodpNiesprezyste becomes true when any settlement is on an
-      // elastic support.
+      // osiadaniePodpSprezystej becomes true when any settlement is on an elastic support.
       foreach (Osiadanie os in silownia.KolObciazen.listaOsiadan)
       {
         if (Kreator.KolPodpor.Idwezla(os.id_wezla_podp).CzySprezysta)
         {
-          osiadaniePodpNiesprezyste = true;
+          osiadaniePodpSprezystej = true;
           break;
         }
         else
         {
-          osiadaniePodpNiesprezyste = false;
+          osiadaniePodpSprezystej = false;
         }
       }
 
@@ -124,7 +123,7 @@ namespace RusztPalowy.ModelMES
         MacierzSztywGlob.WprowadzDoMacierzySztywnosciEwentualnaPodatnoscPodparcia();
 
         //Wpisanie wartosci do wektora globalnego ze wzgledu na osiadania podpór sprê¿ystych
-        if (osiadaniePodpNiesprezyste)
+        if (osiadaniePodpSprezystej)
         {
           foreach (Osiadanie obcos in silownia.KolObciazen.listaOsiadan)
           {
