@@ -690,7 +690,7 @@ namespace RusztPalowy
             switch (_aktualnaKlasaCementu)
             {
                 case "S":
-                    s = 0.2;
+                    s = 0.38;
                     alpha_c = -1; //EC2: 3.1.2.9(1) Table 3.2
                     break;
                 case "N":
@@ -698,7 +698,7 @@ namespace RusztPalowy
                     alpha_c = 0; //EC2: 3.1.2.9(2) Table 3.2
                     break;
                 case "R":
-                    s = 0.38;
+                    s = 0.2;
                     alpha_c = 1; //EC2: 3.1.2.9(3) Table 3.2
                     break;
             }
@@ -716,10 +716,11 @@ namespace RusztPalowy
             double betaCc;
             betaCc = OkreslWspolczynnikZaleznyOdWiekuBetonu(this.wiekBetonu);
             fcm = param.fcm * betaCc;
-            // This applies only below 28 days. From 28 days on, fck keeps whatever value it had
-            // before this call.
+            // Below 28 days fck follows fcm. From 28 days on, fck is the table value.
             if (this.wiekBetonu < 28)  //EC2: 3.1.2.8(3): fck = fcm - 8MPa
                 fck = fcm - 8;
+            else
+                fck = param.fck;
 
             double fctm_exponent;
             // An exponent of 0 makes the multiplier 1, so fctm keeps its table value from 28 days

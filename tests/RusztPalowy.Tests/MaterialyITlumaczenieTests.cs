@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Threading;
 using Xunit;
@@ -33,6 +34,20 @@ namespace RusztPalowy.Tests
             beton.aggregateIndex = (int)Kruszywo.kwarcyt;
             Assert.Equal(33000, beton.Ecm, 6);
             Assert.Equal(500 / 1.15, new EC_StalZbroj().fyd_sytTrwPrzej, 9);
+
+            // EC2 3.1.2(6): βcc(t) = exp(s·(1 − √(28/t))), s = 0,20 dla cementu R, 0,38 dla S; fcm(C30/37) = 38 MPa.
+            var mlody = new EC_Beton { klasaBetonu = "C30/37", aktualnaKlasaCementu = "R" };
+            mlody.PrzeliczParametryZUwagiNaCzas(7);
+            Assert.Equal(38 * Math.Exp(-0.2), mlody.fcm, 9);
+            Assert.Equal(38 * Math.Exp(-0.2) - 8, mlody.fck, 9);
+            mlody.aktualnaKlasaCementu = "S";
+            mlody.PrzeliczParametryZUwagiNaCzas(7);
+            Assert.Equal(38 * Math.Exp(-0.38), mlody.fcm, 9);
+
+            // Od 28 dni fck(t) = fck z tablicy (EC2 3.1.2(5)), także po wcześniejszym przeliczeniu dla 7 dni.
+            mlody.PrzeliczParametryZUwagiNaCzas(28);
+            Assert.Equal(30, mlody.fck, 9);
+            Assert.Equal(0.85 * 30 / 1.4, mlody.fcd_sytTrwPrzej, 9);
         }
 
         [Fact]
