@@ -610,10 +610,12 @@ namespace NiweletaDrogi
             {
                 // Mouse-move handlers are swapped for the drag: the hover handler is removed and
                 // the drag handler added, and the mouse-up handler puts the hover handler back.
+                // The canvas captures the mouse, so the mouse-up comes even outside the canvas.
                 canvas.MouseMove -= CanDrawing_MouseMove_NotDown;
                 // Start dragging the grip point
                 canvas.MouseMove += CanDrawing_MouseMove_MovingEndPoint;
                 canvas.MouseUp += CanDrawing_MouseUp_MovingEndPoint;
+                canvas.CaptureMouse();
 
 
                 Point pktPToL = new Point(lstPktPolyline[nrAktualPkt].Item1, lstPktPolyline[nrAktualPkt].Item2);
@@ -669,6 +671,7 @@ namespace NiweletaDrogi
             // Finished dragging this grip.
             canvas.MouseMove -= CanDrawing_MouseMove_MovingEndPoint;
             canvas.MouseUp -= CanDrawing_MouseUp_MovingEndPoint;
+            canvas.ReleaseMouseCapture();
 
             UporzadkujIPrzerysujPolylinieNiweletyZeSpadkami();
             ZAPISZ_STAN_lstPktPolyline();
