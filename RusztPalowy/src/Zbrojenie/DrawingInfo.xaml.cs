@@ -567,6 +567,8 @@ namespace RusztPalowy.Zbrojenie
         /// </summary>
         public void GenerateDrawingFileData(ref bool exported, ref string exportedFilePath)
         {
+            // A set with no piles has no pile to export.
+            if (currentPile == null) { exported = false; return; }
             string drawingFilePath = this.GiveExportedFilePath();
 
             exportedFilePath = drawingFilePath;
