@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.IO;
 using System.Windows;
@@ -22,7 +25,7 @@ namespace RusztPalowy
             {
                 try
                 {
-                    BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new TypyProjektuBinder() };
                     
                     mw.UP = (RusztPalowy.Podpora.UstrojPalowy)binaryFormatter.Deserialize(stream);
                     mw.UpdateObjectsAfterLoading();
@@ -46,6 +49,33 @@ namespace RusztPalowy
                 }
             }
 
+        }
+        //Odczyt pliku projektu wpuszcza tylko typy, z ktorych sklada sie projekt: typy programu i jego bibliotek (LC, CSparse),
+        //typy proste, wyliczenia, tablice, kolekcje List, Dictionary i ObservableCollection (z ich porownywarkami) oraz Vector3D.
+        //Kazdy inny typ w pliku konczy odczyt wyjatkiem, zanim powstanie jego obiekt.
+        private sealed class TypyProjektuBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type typ = Type.GetType(typeName + ", " + assemblyName);
+                if (typ == null || !Dozwolony(typ))
+                    throw new SerializationException("Niedozwolony typ w pliku projektu: " + typeName + ", " + assemblyName);
+                return typ;
+            }
+
+            private static bool Dozwolony(Type typ)
+            {
+                if (typ.IsArray) return Dozwolony(typ.GetElementType());
+                if (typ.IsPrimitive || typ.IsEnum || typ == typeof(string) || typ == typeof(decimal) || typ == typeof(Vector3D)) return true;
+                Assembly asm = typ.Assembly;
+                if (asm == typeof(Funkcje).Assembly || asm == typeof(LC_CDM.CDMPunkt).Assembly || asm == typeof(CSparse.Storage.CompressedColumnStorage<double>).Assembly) return true;
+                if (!typ.IsGenericType) return false;
+                Type def = typ.GetGenericTypeDefinition();
+                bool kolekcja = def == typeof(List<>) || def == typeof(Dictionary<,>) || def == typeof(KeyValuePair<,>)
+                    || def == typeof(ObservableCollection<>) || def.DeclaringType == typeof(ObservableCollection<>)
+                    || (def.Assembly == typeof(object).Assembly && def.Namespace == "System.Collections.Generic" && def.Name.EndsWith("EqualityComparer`1"));
+                return kolekcja && Array.TrueForAll(typ.GetGenericArguments(), Dozwolony);
+            }
         }
         //Wyjasnienie wyjatku sprawdzane wg http://stackoverflow.com/questions/702030/diagnosing-an-ok-in-outofmemoryexception-creating-a-filestream
         //Wyjatek mozna poboczyc rowniez poprzez zarezerwowanie odpowedniej ilosci wolnej pamieci np. przez zmienna cos = new cosObiekt[ilosc];
